@@ -1,0 +1,29 @@
+using Modul.ViewModel;
+using Navigation;
+using System.ComponentModel.Composition;
+
+namespace Modul.View
+{
+    [Export("Modul.View.DriveView", typeof(rkPage))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public partial class DriveView : rkPage
+    {
+        [ImportingConstructor]
+        public DriveView()
+        {
+            InitializeComponent();
+        }
+
+        [Import]
+        public DriveViewModel ViewModel
+        {
+            set
+            {
+                CloseButton = System.Windows.Visibility.Visible;
+                IsStartupTab = false; //this must be false otherwise all tabs that get imported will open up on program start
+                DataContext = value;  //define the data coontext for this view
+                TabName = "Drive"; //if u do not specify a name in ctor, this Tabname is used!!
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Text column type derived from ExtendedDataGridTextColumn, adding no behavior.
+ */
+using ExtendedGrid.ExtendedColumn;
+
+namespace dxControls
+{
+    public class UDGridTextColumn : ExtendedDataGridTextColumn
+    {
+        public UDGridTextColumn()
+        {
+        }
+    }
+}
