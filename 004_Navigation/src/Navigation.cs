@@ -287,10 +287,12 @@ namespace Navigation
 					ItemCollection items = regionTarget.Items;
 					foreach (ITabItemView item in e.NewItems)
 					{
-						TabItem tabItem = new TabItem();
-						tabItem.Header = item.TabName;
+						ClosableTab tabItem = new ClosableTab();
+						tabItem.IsStartupTab = item.IsStartupTab;
+						tabItem.Datacontext = item.Datacontext;
+						tabItem.Title = item.TabName;
 						Frame frame = new Frame();
-						frame.Content = item.Datacontext;
+						frame.Content = item;
 						tabItem.Content = frame;
 						if (item.IsStartupTab)
 						{

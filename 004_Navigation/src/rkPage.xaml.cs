@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Navigation.Events;
-using Navigation.ViewModels;
 using MouseButton = System.Windows.Input.MouseButton;
 
 namespace Navigation
