@@ -225,6 +225,9 @@ namespace Modul.ViewModel
 
                 IsBusy = false;
                 BusyText = oldBusyText;
+
+                // Erst jetzt steht die Aenderung fest, die die View anzeigt.
+                OnPropertyChanged("SelectedFile");
             }
         }
 
