@@ -16,7 +16,6 @@ using System.ComponentModel;
 using System.Windows.Input;
 using System.Data;
 using Helper;
-using Xceed.Wpf.Toolkit;
 
 namespace SoltaTix
 {

@@ -1,0 +1,30 @@
+/*
+ * ICommand that runs the given method with the command parameter; it can always execute.
+ */
+using System;
+using System.Windows.Input;
+
+namespace Helper
+{
+    public class DelegateCommand : ICommand
+    {
+        private readonly Action<object> execute;
+
+        public DelegateCommand(Action<object> execute)
+        {
+            this.execute = execute;
+        }
+
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            execute(parameter);
+        }
+    }
+}

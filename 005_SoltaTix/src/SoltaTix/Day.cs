@@ -1,0 +1,9 @@
+/*
+ * The day that a DayChangedEventArgs carries.
+ */
+namespace SoltaTix
+{
+    public class Day
+    {
+    }
+}
