@@ -17,7 +17,6 @@ namespace Microsoft.Practices.Prism.MefExtensions
     {
         public AggregateCatalog AggregateCatalog { get; protected set; }
         public CompositionContainer Container { get; protected set; }
-        protected DependencyObject Shell { get; set; }
 
         public void Run()
         {
@@ -30,10 +29,10 @@ namespace Microsoft.Practices.Prism.MefExtensions
             ServiceLocator.SetLocatorProvider(() => serviceLocator);
 
             RegionAdapterMappings mappings = ConfigureRegionAdapterMappings();
-            Shell = CreateShell();
-            if (Shell != null)
+            DependencyObject shell = CreateShell();
+            if (shell != null)
             {
-                CreateRegions(Shell, mappings, Container.GetExportedValue<IRegionManager>());
+                CreateRegions(shell, mappings, Container.GetExportedValue<IRegionManager>());
                 InitializeShell();
             }
 

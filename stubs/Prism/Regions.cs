@@ -31,7 +31,7 @@ namespace Microsoft.Practices.Prism.Regions
     {
     }
 
-    /// <summary>The stand-in attaches no region behaviors: the factory only travels to the adapters.</summary>
+    /// <summary>The stand-in attaches no region behaviors; the adapters are only handed the factory.</summary>
     public interface IRegionBehaviorFactory
     {
     }
@@ -142,10 +142,7 @@ namespace Microsoft.Practices.Prism.Regions
     {
         protected RegionAdapterBase(IRegionBehaviorFactory regionBehaviorFactory)
         {
-            RegionBehaviorFactory = regionBehaviorFactory;
         }
-
-        public IRegionBehaviorFactory RegionBehaviorFactory { get; }
 
         public IRegion Initialize(object regionTarget, string regionName)
         {
