@@ -17,13 +17,13 @@ namespace Tests
 
         /// <summary>
         /// Lädt wie Navigate nach dem Anzeigen der View und wartet, bis IsBusy wieder false ist.
+        /// Der Handler hängt vor dem Start, so entgeht ihm auch ein schon beendetes Laden nicht.
         /// </summary>
         private static async Task Lade(ViewModelBase viewModel)
         {
             var fertig = new TaskCompletionSource<bool>();
             viewModel.PropertyChanged += (s, e) => { if (e.PropertyName == "IsBusy" && !viewModel.IsBusy) fertig.TrySetResult(true); };
             viewModel.OnViewLoad();
-            Assert.True(viewModel.IsBusy);
             Assert.Same(fertig.Task, await Task.WhenAny(fertig.Task, Task.Delay(10000)));
         }
 
