@@ -38,6 +38,7 @@ namespace Tests
             Assert.Equal("b.jpg", basis.GetFiles(null, "b.j").Single().Name);
             Assert.Equal(2, basis.GetFiles(null, "Urlaub").Count);
             Assert.Empty(basis.GetFiles(null, "gibtsnicht"));
+            Assert.Equal("b.jpg", basis.GetFiles(2, "Urlaub").Single().Name);
         }
 
         [Fact]
@@ -70,6 +71,7 @@ namespace Tests
 
             var alsText = (ImageModel)bild.SerializeObject().DeserializeObject<ImageModel>();
             Assert.Equal(bild.Name, alsText.Name);
+            Assert.Empty(basis.GetAenderungByImage(2));
         }
 
         [Fact]

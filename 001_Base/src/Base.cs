@@ -56,7 +56,7 @@ namespace Base
                 if (imageId != null)
                     query += string.Format(" WHERE images._id_int_64 = '{0}' ", imageId.Value);
                 if (!string.IsNullOrEmpty(suchText))
-                    query += " WHERE images.path_wide_ch LIKE '%' || @suchText || '%' OR paths.path_wide_ch LIKE '%' || @suchText || '%' ";
+                    query += (imageId != null ? " AND (" : " WHERE (") + "images.path_wide_ch LIKE '%' || @suchText || '%' OR paths.path_wide_ch LIKE '%' || @suchText || '%') ";
                 query += "GROUP BY Id, Name, Pfad, Volume ORDER BY Name, Pfad, AenderungAnzahl, Volume, Id;";
 
                 if (imageId != null)
@@ -165,6 +165,10 @@ namespace Base
                     {
                         while (reader.Read())
                         {
+                            // Ein Bild ohne Änderungen liefert durch den left JOIN eine Zeile ohne Änderung.
+                            if (reader["_id_int_64"] == DBNull.Value)
+                                continue;
+
                             retVal.Add(new img_history_statesModel()
                             {
                                 _id_int_64 = Convert.ToInt32(reader["_id_int_64"]?.ToString()),

@@ -563,7 +563,7 @@ namespace Modul.ViewModel
                         }
 
                         // Alle Änderungen die dazu gefunden wurden werden gelöscht.
-                        _Base.RemoveAenderungen(importSettings.FirstOrDefault().IHSP_IMAGE_ID);
+                        _Base.RemoveAenderungen(importSettings.FirstOrDefault()?.IHSP_IMAGE_ID ?? imageId.Value.ToString());
 
                         // Änderungen in die Datenbank schreiben.
                         foreach (img_history_statesModel imgHistory in importSettings)
