@@ -365,8 +365,15 @@ namespace Modul.ViewModel
                     // Das orginalbild kopieren, wenn gewünscht.
                     if (copyOrgPicture)
                     {
-                        string sourcePath = VolumeHelper.GetDriveByVolume(VolumeHelper.GetSerialNumberFromVolume(currentImmageToExport.Volume)) + currentImmageToExport.Pfad + @"\" + currentImmageToExport.Name;
-                        File.Copy(sourcePath, Path.Combine(tmpPath, currentImmageToExport.Name), true);
+                        try
+                        {
+                            string sourcePath = VolumeHelper.GetDriveByVolume(VolumeHelper.GetSerialNumberFromVolume(currentImmageToExport.Volume)) + currentImmageToExport.Pfad + @"\" + currentImmageToExport.Name;
+                            File.Copy(sourcePath, Path.Combine(tmpPath, currentImmageToExport.Name), true);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show("Originalbild konnte nicht kopiert werden, der Export enthält es nicht.\r\n\r\nException:" + ex.Message, "Fehler", MessageBoxButton.OK, MessageBoxImage.Error);
+                        }
                     }
 
                     string cacheStateDir = Path.Combine(LuminarCatalogDirectory, @"CacheDocuments");
@@ -544,7 +551,7 @@ namespace Modul.ViewModel
                             // Sicherstellen dass Daten Konsistent sind.
                             foreach (var importedDataSet in importSettings)
                             {
-                                if (importedDataSet._id_int_64 != dateienInDerDB.Where(w => w._id_int_64 == importedDataSet._id_int_64).FirstOrDefault()._id_int_64)
+                                if (importedDataSet.IHSP_IMAGE_ID != dateienInDerDB.Where(w => w._id_int_64 == importedDataSet._id_int_64).FirstOrDefault().IHSP_IMAGE_ID)
                                 {
                                     importedDataSet.guid_wide_ch = dateienInDerDB.Where(w => w._id_int_64 == importedDataSet._id_int_64).FirstOrDefault().guid_wide_ch;
                                     importedDataSet.hash_wide_ch = dateienInDerDB.Where(w => w._id_int_64 == importedDataSet._id_int_64).FirstOrDefault().hash_wide_ch;
@@ -595,11 +602,11 @@ namespace Modul.ViewModel
                             this._Base.ImportAenderungen(imgHistory);
                         }
 
-                        // Ordner-Inhalt in den Previw Cache kopieren, für GUID_WIEDE_CH liegen hier vielleicht auch Bild-Vorschauen.
+                        // Die Bild-Vorschauen (Ordner mit den ersten zwei Zeichen der Bild-Guid) in den Previw Cache kopieren.
                         string previewCacheDir = Path.Combine(LuminarCatalogDirectory, @"PreviewCache");
-                        foreach (var dir in Directory.EnumerateDirectories(extractPath))
+                        foreach (var dir in Directory.EnumerateDirectories(extractPath).Where(d => Path.GetFileName(d).Length == 2))
                         {
-                            CopyHelper.CopyFolder(dir, previewCacheDir);
+                            CopyHelper.CopyFolder(dir, Path.Combine(previewCacheDir, Path.GetFileName(dir)));
                         }
                     });
 
@@ -633,7 +640,7 @@ namespace Modul.ViewModel
 
                 FileInfo fiLuminarFile = new FileInfo(LuminarFile);
                 string path2Check = fiLuminarFile.DirectoryName;
-                ZipFile.CreateFromDirectory(fiLuminarFile.DirectoryName, Path.Combine(new DirectoryInfo(fiLuminarFile.DirectoryName).Parent.FullName, String.Format("Luminar_{0}_{1}_{2}_{3}.zip", DateTime.Now.ToShortDateString(), DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second)));
+                ZipFile.CreateFromDirectory(fiLuminarFile.DirectoryName, Path.Combine(new DirectoryInfo(fiLuminarFile.DirectoryName).Parent.FullName, String.Format("Luminar_{0}_{1}_{2}_{3}.zip", DateTime.Now.ToString("dd.MM.yyyy"), DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second)));
 
                 this.BusyText = sOldBusyText;
             }
