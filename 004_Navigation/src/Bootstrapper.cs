@@ -19,6 +19,8 @@ namespace Navigation
 
         public Bootstrapper(string viewName)
         {
+            // Ohne Typ wird die Shell allein über ihren Namen gefunden.
+            this._Type = typeof(object);
             this.ViewName = viewName;
         }
 

@@ -22,6 +22,8 @@ namespace Navigation
     public static class Navigation
     {
         private static List<string> listedviews;
+        /// <summary>Navigate, CloseView und FocusView laufen in eigenen Threads nacheinander.</summary>
+        private static readonly object threadLocker = new object();
         private static List<string> openviews;
 
         public static List<string> ListetViews { get => listedviews; set => listedviews = value; }
@@ -43,10 +45,11 @@ namespace Navigation
         {
             var thread = new Thread(() =>
             {
-                if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
-
+                lock (threadLocker)
                 try
                 {
+                    if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
+
                     if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                     if (OpenViews.Contains(uri)) { OpenViews.Remove(uri); }
@@ -77,7 +80,7 @@ namespace Navigation
                         });
                     }
                 }
-                catch (Exception) { throw; }
+                catch (Exception ex) { MessageBox.Show(ex.Message, "Fehler", MessageBoxButton.OK, MessageBoxImage.Error); }
             });
 
             thread.Start();
@@ -91,7 +94,7 @@ namespace Navigation
             {
                 if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
-                if (!OpenViews.Contains(uri)) { OpenViews.Add(uri); }
+                if (OpenViews.Contains(uri)) { OpenViews.Remove(uri); }
 
                 rkPage view = null;
 
@@ -128,11 +131,13 @@ namespace Navigation
             (
                 delegate ()
                 {
-                    if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
-
-                    rkPage view = null;
+                    lock (threadLocker)
                     try
                     {
+                        if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
+
+                        rkPage view = null;
+
                         if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                         if (!OpenViews.Contains(uri)) { OpenViews.Add(uri); }
@@ -183,7 +188,7 @@ namespace Navigation
                                 }
                                 else
                                 {
-                                    if (KeyObject.PopUpDataContext != null)
+                                    if (KeyObject?.PopUpDataContext != null)
                                     {
                                         view.DataContext = KeyObject.PopUpDataContext;
                                         ((ViewModelBase)view.DataContext).KeyObject = view.KeyObject;
@@ -219,7 +224,7 @@ namespace Navigation
                         }
 
                     }
-                    catch (Exception) { throw; }
+                    catch (Exception ex) { MessageBox.Show(ex.Message, "Fehler", MessageBoxButton.OK, MessageBoxImage.Error); }
                 }
             );
 
@@ -232,10 +237,11 @@ namespace Navigation
             (
                 delegate ()
                 {
-                    if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
-
+                    lock (threadLocker)
                     try
                     {
+                        if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
+
                         if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                         if (!OpenViews.Contains(uri)) { OpenViews.Add(uri); }
@@ -262,7 +268,7 @@ namespace Navigation
                             }
                         });
                     }
-                    catch (Exception) { throw; }
+                    catch (Exception ex) { MessageBox.Show(ex.Message, "Fehler", MessageBoxButton.OK, MessageBoxImage.Error); }
                 }
             );
 
@@ -318,8 +324,9 @@ namespace Navigation
 					ItemCollection items = regionTarget.Items;
 					foreach (ITabItemView item in e.OldItems)
 					{
-						items.Remove(item as ClosableTab);
+						items.Remove(items.OfType<ClosableTab>().FirstOrDefault(t => t.Content is Frame frame && frame.Content == item));
 					}
+					if (regionTarget.Items.Count > 0)
 						regionTarget.SelectedItem = regionTarget.Items[regionTarget.Items.Count - 1] as ITabItemView;
 					Navigation.TabControls = regionTarget;
                 }
@@ -407,6 +414,7 @@ namespace Navigation
                 if (!IsStartupTab)
                 {
                     var w = ((CloseableHeader)Header).headerGrid;
+                    w.PreviewMouseDown -= HeaderGrid_PreviewMouseDown;
                     w.PreviewMouseDown += HeaderGrid_PreviewMouseDown;
 
                     w.ContextMenu = new ContextMenu();
@@ -414,6 +422,7 @@ namespace Navigation
                     w.ContextMenu.Items.Add(new MenuItem() { Header = "Alle außer diesem schließen", Command = CloseAll, CommandParameter = "1" });
                     w.ContextMenu.Items.Add(new MenuItem() { Header = "Alle schließen", Command = CloseAll });
 
+                    Navigation.EventAggregator.GetEvent<ViewEventCloseAll>().Unsubscribe(OnCloseMe);
                     Navigation.EventAggregator.GetEvent<ViewEventCloseAll>().Subscribe(OnCloseMe);
                 }
             }

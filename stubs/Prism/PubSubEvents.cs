@@ -37,6 +37,12 @@ namespace Microsoft.Practices.Prism.PubSubEvents
                 subscribers.Add(action);
         }
 
+        public void Unsubscribe(Action<TPayload> action)
+        {
+            lock (subscribers)
+                subscribers.Remove(action);
+        }
+
         public void Publish(TPayload payload)
         {
             Action<TPayload>[] current;
