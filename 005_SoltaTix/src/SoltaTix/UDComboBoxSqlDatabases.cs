@@ -50,15 +50,6 @@ namespace SoltaTix
 
         protected override void OnDropDownOpened(EventArgs e)
         {
-            // On the first open there is nothing to show, so the box is disabled and shows the
-            // loading message. Worker_RunWorkerCompleted compares Text with this same string to
-            // reopen the list.
-            if (Items.Count == 0)
-            {
-                IsEnabled = false;
-                Text = "Lade Daten, bitte warten...";
-            }
-
             if (!worker.IsBusy)
             {
                 // A value supplied beforehand through SelectedValueAfterLoading is kept instead of
@@ -73,6 +64,16 @@ namespace SoltaTix
                 // argument, because dependency-property values belong to the control's thread.
                 worker.RunWorkerAsync(ConnectionString);
 
+            }
+
+            // On the first open there is nothing to show, so the box is disabled and shows the
+            // loading message. This comes after the text was remembered, so the message is never
+            // restored. Worker_RunWorkerCompleted compares Text with this same string to clear it
+            // and reopen the list.
+            if (Items.Count == 0)
+            {
+                IsEnabled = false;
+                Text = "Lade Daten, bitte warten...";
             }
 
             base.OnDropDownOpened(e);
@@ -157,10 +158,10 @@ namespace SoltaTix
 
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A null result leaves the old items and the enabled state as they were.
-            if (e != null && e.Result != null)
+            // A failed load or a null result leaves the old items as they were.
+            IsEnabled = true;
+            if (e != null && e.Error == null && e.Result != null)
             {
-                IsEnabled = true;
                 Items.Clear();
                 foreach (var db in (List<string>)e.Result)
                 {
@@ -188,6 +189,7 @@ namespace SoltaTix
 
             if (Text == "Lade Daten, bitte warten...")
             {
+                Text = string.Empty;
                 IsDropDownOpen = true;
             }
         }
@@ -200,9 +202,10 @@ namespace SoltaTix
             }
             else
             {
-                if(!string.IsNullOrEmpty(ConnectionString))
+                string connectionString = Dispatcher.Invoke(() => ConnectionString);
+                if(!string.IsNullOrEmpty(connectionString))
                 {
-                    e.Result = GetDatabases(ConnectionString);
+                    e.Result = GetDatabases(connectionString);
                 }
                 else
                 {

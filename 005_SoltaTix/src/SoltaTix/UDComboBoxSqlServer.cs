@@ -53,6 +53,9 @@ namespace SoltaTix
         [DllImport("odbc32.dll")]
         private static extern short SQLFreeHandle(short hType, IntPtr handle);
 
+        [DllImport("odbc32.dll")]
+        private static extern short SQLDisconnect(IntPtr hconn);
+
         /// <summary>
         /// Declared with ANSI marshalling, so both StringBuilder buffers are passed as single-byte
         /// strings.
@@ -299,8 +302,11 @@ namespace SoltaTix
             }
             finally
             {
-                // The connection handle is freed before the environment it was allocated from,
-                // since ODBC does not free an environment that still has connections.
+                // A browse that answered SQL_NEED_DATA leaves the connection open, so it is
+                // disconnected first. The connection handle is freed before the environment it
+                // was allocated from, since ODBC does not free an environment that still has
+                // connections.
+                if (hconn != System.IntPtr.Zero) SQLDisconnect(hconn);
                 if (hconn != System.IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_DBC, hconn);
                 if (henv != System.IntPtr.Zero) SQLFreeHandle(SQL_HANDLE_ENV, henv);
             }

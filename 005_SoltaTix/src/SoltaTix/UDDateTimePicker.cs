@@ -30,8 +30,9 @@ namespace SoltaTix
         /// </summary>
         public static DependencyProperty MinEighteenProperty = DependencyProperty.Register("MinEighteen", typeof(bool), typeof(UDDateTimePicker), new PropertyMetadata(false));
         /// <summary>
-        /// Acts as a latch rather than a live key state: it flips on every Shift KeyDown and is
-        /// cleared only when a shifted F-key uses it, so two Shift presses cancel each other.
+        /// Acts as a latch rather than a live key state: it flips on every Shift press, not on the
+        /// repeats of a held key, and is cleared only when a shifted F-key uses it, so two Shift
+        /// presses cancel each other.
         /// </summary>
         internal bool IsShift;
 
@@ -96,8 +97,10 @@ namespace SoltaTix
                     break;
                 case Key.LeftShift:
                 case Key.RightShift:
-                    // e.Handled is left false, so the Shift press still reaches other handlers.
-                    this.IsShift = !this.IsShift;
+                    // e.Handled is left false, so the Shift press still reaches other handlers. A
+                    // held key repeats its KeyDown, and only the first one toggles.
+                    if (!e.IsRepeat)
+                        this.IsShift = !this.IsShift;
                     break;
                 case Key.F1:
                     // F1 to F7 map to Monday through Sunday. With the latch set the date comes
