@@ -14,7 +14,7 @@ namespace Navigation
     {
         private string ViewName;
         private Type _Type;
-        private System.Collections.Generic.List<string> _ModulFilter = new System.Collections.Generic.List<string>();
+        private List<string> _ModulFilter = new List<string>();
         private UnityContainer myContainer = new UnityContainer();
 
         public Bootstrapper(string viewName)
@@ -24,7 +24,7 @@ namespace Navigation
             this.ViewName = viewName;
         }
 
-        public Bootstrapper(Type type, string viewName, System.Collections.Generic.List<string> modulFilter)
+        public Bootstrapper(Type type, string viewName, List<string> modulFilter)
         {
             this._Type = type;
             this._ModulFilter = modulFilter;
@@ -39,7 +39,7 @@ namespace Navigation
         protected override void InitializeShell()
         {
             base.InitializeShell();
-            Application.Current.MainWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            Application.Current.MainWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             Application.Current.MainWindow.Show();
         }
 
@@ -60,16 +60,16 @@ namespace Navigation
         {
             base.ConfigureAggregateCatalog();
             if (this._ModulFilter.Count == 0)
-                this.AggregateCatalog.Catalogs.Add((ComposablePartCatalog)new DirectoryCatalog(".", "*.dll"));
+                this.AggregateCatalog.Catalogs.Add(new DirectoryCatalog(".", "*.dll"));
             else
             {
                 foreach (string searchPattern in _ModulFilter)
-                    this.AggregateCatalog.Catalogs.Add((ComposablePartCatalog)new DirectoryCatalog(".", searchPattern));
+                    this.AggregateCatalog.Catalogs.Add(new DirectoryCatalog(".", searchPattern));
             }
-            Navigation.ListetViews = new System.Collections.Generic.List<string>();
-            CompositionContainer compositionContainer = new CompositionContainer((ComposablePartCatalog)this.AggregateCatalog, Array.Empty<ExportProvider>());
-            foreach (ComposablePartDefinition partDefinition in (ComposablePartCatalog)compositionContainer.Catalog)
-                Navigation.ListetViews.Add(partDefinition.ToString());
+            Navigation.ListedViews = new List<string>();
+            CompositionContainer compositionContainer = new CompositionContainer(this.AggregateCatalog);
+            foreach (ComposablePartDefinition partDefinition in compositionContainer.Catalog)
+                Navigation.ListedViews.Add(partDefinition.ToString());
         }
 
         protected override RegionAdapterMappings ConfigureRegionAdapterMappings()

@@ -10,13 +10,13 @@ namespace Navigation
 		public string View { get; set; }
 		public string Region { get; set; }
 		public object Value { get; set; }
-		public System.Type Typ { get; set; }
-		public System.Guid PrimaryKey { get; set; }
-		public System.Guid SecondKey { get; set; }
-		public System.Guid MenueMainId { get; set; }
-		public System.Guid ViewGuid { get; set; }
+		public Type Typ { get; set; }
+		public Guid PrimaryKey { get; set; }
+		public Guid SecondKey { get; set; }
+		public Guid MenueMainId { get; set; }
+		public Guid ViewGuid { get; set; }
 
-		public System.Data.DataTable table { get; set; }
+		public DataTable table { get; set; }
 
 		public object PopUpDataContext { get; set; }
 		public object PopUpView { get; set; }

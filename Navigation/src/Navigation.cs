@@ -26,7 +26,7 @@ namespace Navigation
         private static readonly object threadLocker = new object();
         private static List<string> openviews;
 
-        public static List<string> ListetViews { get => listedviews; set => listedviews = value; }
+        public static List<string> ListedViews { get => listedviews; set => listedviews = value; }
         public static List<string> OpenViews { get { if (openviews == null) { openviews = new List<string>(); }; return openviews; } set { if (openviews == null) openviews = new List<string>(); openviews = value; } }
 
         public static TabControl TabControls { get; set; }
@@ -50,7 +50,7 @@ namespace Navigation
                 {
                     if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
 
-                    if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
+                    if (!ListedViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                     if (OpenViews.Contains(uri)) { OpenViews.Remove(uri); }
 
@@ -92,7 +92,7 @@ namespace Navigation
             if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
             try
             {
-                if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
+                if (!ListedViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                 if (OpenViews.Contains(uri)) { OpenViews.Remove(uri); }
 
@@ -138,7 +138,7 @@ namespace Navigation
 
                         rkPage view = null;
 
-                        if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
+                        if (!ListedViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                         if (!OpenViews.Contains(uri)) { OpenViews.Add(uri); }
 
@@ -155,7 +155,6 @@ namespace Navigation
                         {
                             Application.Current.Dispatcher.Invoke(delegate
                             {
-                                if (multiple) { view = null; }
                                 view = ServiceLocator.GetInstance<rkPage>(uri);
                                 
                                 if (view == null) { throw new Exception("View konnte nicht geladen werden."); }
@@ -179,7 +178,7 @@ namespace Navigation
                                     view.KeyObject.MenueMainId = Static.Menue.MenuItems != null && Static.Menue.MenuItems.Where(w => w.ViewName == uri).FirstOrDefault() != null ? Static.Menue.MenuItems.Where(w => w.ViewName == uri).FirstOrDefault().MenueId : Guid.Empty;
                                 view.KeyObject.EventAggregator = EventAggregator; }
 
-                                if (((ViewModelBase)view.DataContext) != null)
+                                if (view.DataContext != null)
                                 {
                                     if ((KeyObject?.PopUpDataContext) != null) { view.DataContext = KeyObject.PopUpDataContext; }
 
@@ -242,7 +241,7 @@ namespace Navigation
                     {
                         if (!RegionManager.Regions.ContainsRegionWithName(region)) { throw new ArgumentException("Region \"" + region + "\" not found"); }
 
-                        if (!ListetViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
+                        if (!ListedViews.Contains(uri)) { throw new ArgumentException("View \"" + uri + "\" wurde nicht gefunden."); }
 
                         if (!OpenViews.Contains(uri)) { OpenViews.Add(uri); }
 
@@ -312,10 +311,6 @@ namespace Navigation
 						item.TabItemIndex = regionTarget.Items.Count;
 						items.Add(tabItem);
 						regionTarget.SelectedItem = tabItem;
-						if (Navigation.TabControls == null)
-						{
-							Navigation.TabControls = new TabControl();
-						}
 						Navigation.TabControls = regionTarget;
 					}
 				}
@@ -488,7 +483,7 @@ namespace Navigation
                     {
                         ((ViewModelBase)Datacontext).CloseTab(this, null);
                     }
-                    if ((TabControl)Parent != null)
+                    if (Parent != null)
                     {
                         if (((TabControl)Parent).Items != null)
                         {

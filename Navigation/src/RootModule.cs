@@ -26,10 +26,10 @@ namespace Navigation
         
         public virtual void Initialize()
         {
-            if (global::Navigation.Static.Menue.MenuItems == null) global::Navigation.Static.Menue.MenuItems = new ObservableCollection<MenueModel>();
-            global::Navigation.Static.Menue.MenuItems.Add(new MenueModel { MenueId = System.Guid.Parse("e5a6c9d4-8dfa-41a5-9ce9-ac60e6be4c7d"), MenueTitle = "Datei", IconName = "oxygen/mimetypes/inode-directory", Pos = 5, SubPos = 0 });
+            if (Menue.MenuItems == null) Menue.MenuItems = new ObservableCollection<MenueModel>();
+            Menue.MenuItems.Add(new MenueModel { MenueId = Guid.Parse("e5a6c9d4-8dfa-41a5-9ce9-ac60e6be4c7d"), MenueTitle = "Datei", IconName = "oxygen/mimetypes/inode-directory", Pos = 5, SubPos = 0 });
 
-            global::Navigation.Static.Menue.MenuItems.Add(new MenueModel { MenueId = System.Guid.Parse("d1270a43-2dc9-4268-8156-8b10f86578ac"), MenueTitle = "Beenden", IconName = "oxygen/actions/application-exit", MainId = System.Guid.Parse("e5a6c9d4-8dfa-41a5-9ce9-ac60e6be4c7d"), CustomValue = "exit", Pos = 0, SubPos = 100 });
+            Menue.MenuItems.Add(new MenueModel { MenueId = Guid.Parse("d1270a43-2dc9-4268-8156-8b10f86578ac"), MenueTitle = "Beenden", IconName = "oxygen/actions/application-exit", MainId = Guid.Parse("e5a6c9d4-8dfa-41a5-9ce9-ac60e6be4c7d"), CustomValue = "exit", Pos = 0, SubPos = 100 });
         }
 
 

@@ -202,8 +202,7 @@ namespace Navigation
 
         private double getUserZoomValue()
         {
-            double zoom = 1.0;
-            return zoom;
+            return 1.0;
         }
 
         /// <summary>
@@ -221,7 +220,7 @@ namespace Navigation
                     ((ViewModelBase)this.Datacontext).CloseTab(this, null);
                 }
 
-                if ((TabControl)this.Parent != null && ((TabControl)this.Parent).Items != null && ((ViewModelBase)this.Datacontext).CanClose)
+                if (this.Parent != null && ((TabControl)this.Parent).Items != null && ((ViewModelBase)this.Datacontext).CanClose)
                 {
                     ((TabControl)this.Parent).Items.Remove(this);
                 }
