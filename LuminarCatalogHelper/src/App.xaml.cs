@@ -27,7 +27,7 @@ namespace LuminarCatalogHelper
             bootstrapper.SetWindowSize(800d, 600d);
             bootstrapper.SetWindowPosition(SystemParameters.PrimaryScreenHeight / 2d - 300d, SystemParameters.PrimaryScreenWidth / 2d - 400d);
 
-            DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(App_DispatcherUnhandledException);
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
 
             Navigation.Navigation.Navigate("MainRegion", "Modul.View.MainView");
             Navigation.Navigation.Navigate("MenueRegion", "Modul.View.MenueView");

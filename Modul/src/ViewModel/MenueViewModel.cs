@@ -132,7 +132,7 @@ namespace ViewModel
 
 
 
-        public Image GetImage(string ImageName, double IconSize = (double)16)
+        public Image GetImage(string ImageName, double IconSize = 16)
         {
             Image image = new Image();
             try

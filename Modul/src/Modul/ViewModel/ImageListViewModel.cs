@@ -322,7 +322,7 @@ namespace Modul.ViewModel
         private void OnExportAenderungen(object obj)
         {
             ObservableCollection<img_history_statesModel> aenderungen = _Base.GetAenderungByImage(SelectedFile.Id);
-            ImageModel currentImmageToExport = _Base.GetImageInformation(SelectedFile.Id);
+            ImageModel currentImageToExport = _Base.GetImageInformation(SelectedFile.Id);
 
             bool copyOrgPicture = false;
             if (MessageBox.Show("Ist das Originalbild auf dem Zielsystem vorhanden?", "Originalbild vorhanden?", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes) == MessageBoxResult.No)
@@ -360,15 +360,15 @@ namespace Modul.ViewModel
                     Base.Serialize.SerializeObjectToXML(aenderungen, Path.Combine(tmpPath, String.Format("{0}.{1}.xml", SelectedFile.Name, SelectedFile.Id)));
 
                     // Die Image Informationen
-                    Base.Serialize.SerializeObjectToXML(currentImmageToExport, Path.Combine(tmpPath, String.Format("{0}.{1}.img.xml", SelectedFile.Name, SelectedFile.Id)));
+                    Base.Serialize.SerializeObjectToXML(currentImageToExport, Path.Combine(tmpPath, String.Format("{0}.{1}.img.xml", SelectedFile.Name, SelectedFile.Id)));
 
                     // Das orginalbild kopieren, wenn gewünscht.
                     if (copyOrgPicture)
                     {
                         try
                         {
-                            string sourcePath = VolumeHelper.GetDriveByVolume(VolumeHelper.GetSerialNumberFromVolume(currentImmageToExport.Volume)) + currentImmageToExport.Pfad + @"\" + currentImmageToExport.Name;
-                            File.Copy(sourcePath, Path.Combine(tmpPath, currentImmageToExport.Name), true);
+                            string sourcePath = VolumeHelper.GetDriveByVolume(VolumeHelper.GetSerialNumberFromVolume(currentImageToExport.Volume)) + currentImageToExport.Pfad + @"\" + currentImageToExport.Name;
+                            File.Copy(sourcePath, Path.Combine(tmpPath, currentImageToExport.Name), true);
                         }
                         catch (Exception ex)
                         {
@@ -397,10 +397,10 @@ namespace Modul.ViewModel
                         // Kopie der Bildvorschau, da new Guid bei jedem Speichern, muss Guid auch bei diesen Bildern verwendet werden.
                         if (!String.IsNullOrEmpty(guidPic) && Directory.Exists(Path.Combine(previewCacheDir, guidPic.Substring(0, 2))))
                         {
-                            if (Directory.Exists(Path.Combine(Path.Combine(previewCacheDir, guidPic.Substring(0, 2), guidPic.Substring(2, 2)))))
+                            if (Directory.Exists(Path.Combine(previewCacheDir, guidPic.Substring(0, 2), guidPic.Substring(2, 2))))
                             {
-                                string tmpPreviewPathIn = Path.Combine(Path.Combine(previewCacheDir, guidPic.Substring(0, 2), guidPic.Substring(2, 2)));
-                                string tmpPreviewPathOut = Path.Combine(Path.Combine(tmpPath, guidPic.Substring(0, 2), guidPic.Substring(2, 2)));
+                                string tmpPreviewPathIn = Path.Combine(previewCacheDir, guidPic.Substring(0, 2), guidPic.Substring(2, 2));
+                                string tmpPreviewPathOut = Path.Combine(tmpPath, guidPic.Substring(0, 2), guidPic.Substring(2, 2));
 
                                 if (!Directory.Exists(tmpPreviewPathOut))
                                     Directory.CreateDirectory(tmpPreviewPathOut);
@@ -639,7 +639,6 @@ namespace Modul.ViewModel
                 this.BusyText = "Backup";
 
                 FileInfo fiLuminarFile = new FileInfo(LuminarFile);
-                string path2Check = fiLuminarFile.DirectoryName;
                 ZipFile.CreateFromDirectory(fiLuminarFile.DirectoryName, Path.Combine(new DirectoryInfo(fiLuminarFile.DirectoryName).Parent.FullName, String.Format("Luminar_{0}_{1}_{2}_{3}.zip", DateTime.Now.ToString("dd.MM.yyyy"), DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second)));
 
                 this.BusyText = sOldBusyText;
