@@ -87,7 +87,7 @@ namespace SoltaTix
         public PopUpCtrl()
         {
             InitializeComponent();
-            Application.Current.MainWindow.MouseMove += PupUpCtrl_MouseMove;
+            Application.Current.MainWindow.MouseMove += PopUpCtrl_MouseMove;
             Application.Current.MainWindow.PreviewMouseLeftButtonDown += MainWindow_PreviewMouseLeftButtonDown;
         }
 
@@ -104,7 +104,7 @@ namespace SoltaTix
 			}
         }
 
-        void PupUpCtrl_MouseMove(object sender, MouseEventArgs e)
+        void PopUpCtrl_MouseMove(object sender, MouseEventArgs e)
         {
 	        // Runs on every mouse move over the main window, giving the same close-and-reopen
 	        // cycle as the click handler while the popup is open.
@@ -218,7 +218,7 @@ namespace SoltaTix
         /// </summary>
         public void Dispose()
         {
-			Application.Current.MainWindow.MouseMove -= PupUpCtrl_MouseMove;
+			Application.Current.MainWindow.MouseMove -= PopUpCtrl_MouseMove;
 			Application.Current.MainWindow.PreviewMouseLeftButtonDown -= MainWindow_PreviewMouseLeftButtonDown;
         }
     }

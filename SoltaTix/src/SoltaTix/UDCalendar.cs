@@ -48,7 +48,7 @@ namespace SoltaTix
                         var parent = (FrameworkElement)this.Parent;
                         // Climbs the logical tree to the first focusable ancestor, or to null when
                         // there is none.
-                        while(parent!=null && parent != null && !parent.Focusable)
+                        while(parent != null && !parent.Focusable)
                         {
                             parent = (FrameworkElement)parent.Parent;
                         }

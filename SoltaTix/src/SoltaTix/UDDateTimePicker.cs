@@ -216,7 +216,7 @@ namespace SoltaTix
                 // its latest day is preselected, so a date chosen before loading is replaced.
                 this.DisplayDateStart = DateTime.Now.Date.AddYears(-118);
                 this.DisplayDateEnd = DateTime.Now.Date.AddYears(-18);
-                this.SelectedDate = (DateTime)this.DisplayDateEnd;
+                this.SelectedDate = this.DisplayDateEnd;
             }
         }
 
